@@ -45,8 +45,9 @@ namespace MembershipAccess
 
             user = Membership.GetUser(providerUserKey);
             // Passing true also removes the member's related data along with the account. If no
-            // member has this key, GetUser returns null and reading UserName throws.
-            Membership.DeleteUser(user.UserName, true);          // 刪除會員並刪除相關資料
+            // member has this key, GetUser returns null and there is nothing to delete.
+            if (user != null)
+                Membership.DeleteUser(user.UserName, true);          // 刪除會員並刪除相關資料
         }
 
         /// <summary>
